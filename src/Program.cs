@@ -1,0 +1,7 @@
+namespace erutnevdAtxeT {
+    static class Program {
+        static void Main() {
+            new Game2D().Run();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Reflection;
+using SilverArcade.SilverSprite;
+using SilverArcade.SilverSprite.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace erutnevdAtxeT.Tests {
+    /// <summary>
+    /// Drives Game2D the way the stand-in's Game.Run does, feeding the pointer and keys the way
+    /// its window does, and reads what the player sees from Game2D's own fields.
+    /// </summary>
+    class TestGame : Game2D {
+        public bool exit_after_first_frame;
+
+        public TestGame(bool initialize = true) {
+            Mouse.x = -100;
+            Mouse.left = ButtonState.Released;
+            Keyboard.held.Clear();
+            if (initialize) {
+                Initialize();
+                frame();
+            }
+        }
+
+        public void frame() {
+            Update(new GameTime(TimeSpan.FromMilliseconds(16)));
+            Draw(new GameTime(TimeSpan.FromMilliseconds(16)));
+        }
+
+        protected override void Draw(GameTime gameTime) {
+            base.Draw(gameTime);
+            if (exit_after_first_frame)
+                Exit();
+        }
+
+        /// <summary>
+        /// Pointer over the button, press, one frame, release, one frame.
+        /// </summary>
+        public void click(string label) {
+            TextButton button = Array.Find(buttons(), b => b.text == label && b.state != TextButton.State.INVISIBLE);
+            Assert.NotNull(button);
+            Mouse.x = (int)button.xy.X + 2;
+            Mouse.y = (int)button.xy.Y + 2;
+            Mouse.left = ButtonState.Pressed;
+            frame();
+            Mouse.left = ButtonState.Released;
+            frame();
+        }
+
+        public TextButton[] buttons() {
+            return get<TextButton[]>("buttons");
+        }
+
+        public string[] visible_labels() {
+            return Array.ConvertAll(Array.FindAll(buttons(), b => b.state != TextButton.State.INVISIBLE), b => b.text);
+        }
+
+        public T get<T>(string name) {
+            return (T)typeof(Game2D).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+        }
+
+        public string state() {
+            return get<object>("game_state").ToString();
+        }
+    }
+}
