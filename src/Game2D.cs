@@ -428,7 +428,7 @@ namespace erutnevdAtxeT {
             whip_aftermath.add_available(pulled_away, ". You proceeded into dangerous territory.");
             Node child_shoved = new Node("You begged your child not to do it", null);
             child_shoved.add_available(pulled_away, ". You looked to the back seat and saw you child asleep. \"How long will this last?\" you foolishly and ironically said out loud, waking the child.");
-            child_shoved.add_available(pulled_away, ". You looked to the back seat and saw you child asleep. You enjoyed sleeping children but also enjoyed children that were awake so you woke up the child.");
+            child_shoved.add_available(new NodeLink().set_target(pulled_away), ". You looked to the back seat and saw you child asleep. You enjoyed sleeping children but also enjoyed children that were awake so you woke up the child.");
             panda_on_road_aftermath.add_available(child_shoved, ", but the bastard threw the pewter stegosaurus at you anyway. You winced with pain and the saddness of a disrespected parent");
             // A NodeLink lets the same target node be added more than once, each time with a
             // different ending.

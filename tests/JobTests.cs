@@ -14,5 +14,16 @@ namespace erutnevdAtxeT.Tests {
             Assert.Equal(new[] { "End a new game", "I never even started (quit)", "Help", "Mute" }, game.visible_labels());
             Assert.True(game.get<SoundEffectInstance>("sei").playing);
         }
+
+        [Fact]
+        public void begging_the_child_not_to_do_it_shows_both_endings_of_pulling_away() {
+            TestGame game = new TestGame();
+            foreach (string label in new[] { "End a new game", "Yeah, but what'd I do before that", "No, I didn't", "No, I didn't",
+                    "Yeah, but what'd I do before that", "Yeah, but what'd I do before that", "Yeah, but what'd I do before that" })
+                game.click(label);
+            Assert.Contains("\"How long will this last?\" you foolishly", game.get<string>("current_text"));
+            game.click("No, I didn't");
+            Assert.Contains("You enjoyed sleeping children", game.get<string>("current_text"));
+        }
     }
 }
