@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using SilverArcade.SilverSprite;
 using SilverArcade.SilverSprite.Input;
@@ -12,7 +13,11 @@ namespace erutnevdAtxeT.Tests {
     /// its window does, and reads what the player sees from Game2D's own fields.
     /// </summary>
     class TestGame : Game2D {
-        public bool exit_after_first_frame;
+        /// <summary>
+        /// While Run plays the game, each Update first takes one step; once none is left the game
+        /// exits.
+        /// </summary>
+        public Queue<Action> script;
 
         public TestGame(bool initialize = true) {
             Mouse.x = -100;
@@ -24,33 +29,46 @@ namespace erutnevdAtxeT.Tests {
             }
         }
 
+        protected override void Update(GameTime gameTime) {
+            if (script != null) {
+                if (script.Count == 0) {
+                    Exit();
+                    return;
+                }
+                script.Dequeue()();
+            }
+            base.Update(gameTime);
+        }
+
         public void frame() {
             Update(new GameTime(TimeSpan.FromMilliseconds(16)));
             Draw(new GameTime(TimeSpan.FromMilliseconds(16)));
-        }
-
-        protected override void Draw(GameTime gameTime) {
-            base.Draw(gameTime);
-            if (exit_after_first_frame)
-                Exit();
         }
 
         /// <summary>
         /// Pointer over the button, press, one frame, release, one frame.
         /// </summary>
         public void click(string label) {
-            TextButton button = Array.Find(buttons(), b => b.text == label && b.state != TextButton.State.INVISIBLE);
-            Assert.NotNull(button);
-            Mouse.x = (int)button.xy.X + 2;
-            Mouse.y = (int)button.xy.Y + 2;
-            Mouse.left = ButtonState.Pressed;
+            press(label);
             frame();
             Mouse.left = ButtonState.Released;
             frame();
         }
 
+        public void press(string label) {
+            TextButton button = Array.Find(buttons(), b => b.text == label && b.state != TextButton.State.INVISIBLE);
+            Assert.NotNull(button);
+            Mouse.x = (int)button.xy.X + 2;
+            Mouse.y = (int)button.xy.Y + 2;
+            Mouse.left = ButtonState.Pressed;
+        }
+
         public TextButton[] buttons() {
             return get<TextButton[]>("buttons");
+        }
+
+        public TextButton button(string label) {
+            return Array.Find(buttons(), b => b.text == label);
         }
 
         public string[] visible_labels() {
@@ -63,6 +81,10 @@ namespace erutnevdAtxeT.Tests {
 
         public string state() {
             return get<object>("game_state").ToString();
+        }
+
+        public string text() {
+            return get<string>("current_text");
         }
     }
 }
