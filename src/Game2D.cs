@@ -156,8 +156,8 @@ namespace erutnevdAtxeT {
         }
 
         /// <summary>
-        /// Handles one button click. The index decides what happens, and END, QUIT and HELP also
-        /// depend on the current game_state.
+        /// Handles one button click. The index decides what happens, END and HELP also depend on
+        /// the current game_state, and QUIT on its own label.
         /// </summary>
         private void take_action_on_button(int i) {
             switch (i) {
@@ -216,7 +216,7 @@ namespace erutnevdAtxeT {
                     first_option = true;
                     break;
                 case QUIT_BUTTON:
-                    if (State.MENU == game_state) {
+                    if ("I never even started (quit)" == buttons[QUIT_BUTTON].text) {
                         Exit();
                     }
                     else {
@@ -273,6 +273,7 @@ namespace erutnevdAtxeT {
 
                     buttons[QUIT_BUTTON].text = "I never even started (quit)";
                     buttons[END_BUTTON].text = "End a new game";
+                    buttons[HELP_BUTTON].text = "Help";
                     set_button_locations();
 
                     current_text = "";
