@@ -624,7 +624,7 @@ namespace erutnevdAtxeT {
                     {
                         // Draws the logo five times, each copy lower on the screen and fainter.
                         // The alpha is 255*(1 - i/5), so the copies get 255, 204, 153, 102 and 51.
-                        spriteBatch.DrawString(logo_font, logo_text, logo_xy, new SilverArcade.SilverSprite.Graphics.Color((byte)0, (byte)0, (byte)0, (byte)(255 * (1 - (float)i / 5.0))));
+                        spriteBatch.DrawString(logo_font, logo_text, logo_xy, new SilverArcade.SilverSprite.Graphics.Color(0, 0, 0, (byte)(255 * (1 - i / 5.0))));
                         logo_xy.Y += MARGIN + logo_font.MeasureString(logo_text).Y;
                     }
                     break;
@@ -662,7 +662,7 @@ namespace erutnevdAtxeT {
                     }
 
                     // Draw text box.
-                    spriteBatch.Draw(white_pixel, text_box, new SilverArcade.SilverSprite.Graphics.Color((byte)255, (byte)255, (byte)255));
+                    spriteBatch.Draw(white_pixel, text_box, new SilverArcade.SilverSprite.Graphics.Color(255, 255, 255));
                     // The prefix is drawn as part of the full sentence in the text colour, and
                     // then drawn again on top in red at the same spot. Both strings are wrapped by
                     // the same rules, so the red prefix covers the first words of the sentence

@@ -95,7 +95,7 @@ namespace erutnevdAtxeT
                     // Get the color at this pixel     
                     uint pixel = (data[(x - (int)tx) + (y - (int)ty) * (tex.Width)] & 0xFF000000) >> 24;
                     // Confirm the alpha is > 20 out of 255
-                    return (pixel > 20) ? true : false;
+                    return pixel > 20;
                 }
             }
             return false;
