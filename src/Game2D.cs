@@ -22,7 +22,7 @@ namespace erutnevdAtxeT {
         private const int HELP_BUTTON = 4;
         private const int MUTE_BUTTON = 5;
         private const double time_out_amount = 50;
-        private TextButton[] buttons = new TextButton[6];
+        private TextButton[] buttons = new TextButton[NUMBER_OF_BUTTONS];
 
         private GraphicsDeviceManager graphics;
         private SpriteBatch spriteBatch;
@@ -556,7 +556,6 @@ namespace erutnevdAtxeT {
             if (timer > 0)
                 timer -= frame_time;
 
-            // UPDATE YOUR GAME WORLD
             update_buttons();
             
             switch (game_state)
