@@ -88,7 +88,7 @@ namespace erutnevdAtxeT {
         // Variables for buttons behaviors.
         private State game_state;
         private SilverArcade.SilverSprite.Audio.SoundEffect music;
-        private SilverArcade.SilverSprite.Audio.SoundEffectInstance sei;
+        private SilverArcade.SilverSprite.Audio.SoundEffectInstance music_instance;
         private bool is_mute = false;
         private bool was_playing = false;
         private bool mpressed;
@@ -163,14 +163,14 @@ namespace erutnevdAtxeT {
             switch (i) {
                 case MUTE_BUTTON:
                     if (is_mute) {
-                        sei.Play();
+                        music_instance.Play();
                         is_mute = false;
                         buttons[MUTE_BUTTON].text = "Mute";
                         // The new label has a different width, so the buttons are placed again to
                         // keep the mute button centred.
                         set_button_locations();
                     } else {
-                        sei.Pause();
+                        music_instance.Pause();
                         is_mute = true;
                         buttons[MUTE_BUTTON].text = "Unmute";
                         set_button_locations();
@@ -506,7 +506,7 @@ namespace erutnevdAtxeT {
             switch_state(State.MENU);
             // Plays the music on a loop at full volume. The instance is kept so the mute button
             // can pause and resume it.
-            sei = music.Play(1, 0, 0, true);
+            music_instance = music.Play(1, 0, 0, true);
         }
 
         protected override void LoadContent() {

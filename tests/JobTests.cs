@@ -25,7 +25,7 @@ namespace erutnevdAtxeT.Tests {
             Assert.Equal("MENU", game.state());
             Assert.Equal(Color.BurlyWood, game.get<Color>("background_color"));
             Assert.Equal(new[] { END, QUIT, "Help", "Mute" }, game.visible_labels());
-            Assert.True(game.get<SoundEffectInstance>("sei").playing);
+            Assert.True(game.get<SoundEffectInstance>("music_instance").playing);
         }
 
         [Fact]
@@ -144,10 +144,10 @@ namespace erutnevdAtxeT.Tests {
             TestGame game = new TestGame();
             game.click("Mute");
             TextButton mute = game.button("Unmute");
-            Assert.False(game.get<SoundEffectInstance>("sei").playing);
+            Assert.False(game.get<SoundEffectInstance>("music_instance").playing);
             Assert.Equal(350 - mute.get_width() / 2, mute.xy.X);
             game.click("Unmute");
-            Assert.True(game.get<SoundEffectInstance>("sei").playing);
+            Assert.True(game.get<SoundEffectInstance>("music_instance").playing);
             Assert.Equal("Mute", mute.text);
         }
 
