@@ -382,58 +382,58 @@ namespace erutnevdAtxeT {
             end_new_game_node = new Node(null, null);
 
             // Nodes.
-            Node pands_saved = new Node("You saved a panda", saved_panda_texture);
+            Node panda_saved = new Node("You saved a panda", saved_panda_texture);
             Node sees_that_panda_is_dead = new Node("You saw that a panda was dead", dead_panda_texture);
             Node writes_petition_letters = new Node("You wrote many letters to a zoo asking them to free the pandas", wrote_letters_texture);
-            Node becomes_zealot = new Node("You became depressed about the state of giant pandas", depressed_texture);
-            Node child_presents_snack = new Node("You saw your mom", saw_mom_texture);
+            Node becomes_depressed = new Node("You became depressed about the state of giant pandas", depressed_texture);
+            Node sees_mom = new Node("You saw your mom", saw_mom_texture);
             Node wakes_up_sick = new Node("You woke up feeling sick", null);
             Node dream_end = new Node("You woke up feeling great", null);
 
             // Fill out narrative nodes.
-            child_presents_snack.add_available(child_presents_snack, ", but you couldn't believe it was her. You rubbed your eyes.");
-            child_presents_snack.add_available(dream_end, ", and heard a gentle knocking on your door. You thought, \"Am I dreaming or do I smell my mother's vegan bacon cooking on the George " +
+            sees_mom.add_available(sees_mom, ", but you couldn't believe it was her. You rubbed your eyes.");
+            sees_mom.add_available(dream_end, ", and heard a gentle knocking on your door. You thought, \"Am I dreaming or do I smell my mother's vegan bacon cooking on the George " +
                                        "Foreman grill?\"");
-            child_presents_snack.add_available(wakes_up_sick, ", and, oh boy, what a nightmare. Or was it a nightmare? You became scared that it wasn't.");
-            becomes_zealot.add_available(child_presents_snack, ", and confronted her with your feelings about the plite of the giant pandas.");
-            becomes_zealot.add_available(becomes_zealot, ", so you thought about other things for a while.");
-            becomes_zealot.add_available(dream_end, ", but then you remembered that reality was not the same as the dream you'd just had. You recalled that in reality your brain was not super large and" + 
+            sees_mom.add_available(wakes_up_sick, ", and, oh boy, what a nightmare. Or was it a nightmare? You became scared that it wasn't.");
+            becomes_depressed.add_available(sees_mom, ", and confronted her with your feelings about the plite of the giant pandas.");
+            becomes_depressed.add_available(becomes_depressed, ", so you thought about other things for a while.");
+            becomes_depressed.add_available(dream_end, ", but then you remembered that reality was not the same as the dream you'd just had. You recalled that in reality your brain was not super large and" + 
                                        " you didn't have tons of friends and that all the animals were not safe and free.");
-            becomes_zealot.add_available(wakes_up_sick, "  because of your disturbing dreams. You tried to forget about the pandas for once. But you couldn't.");
-            becomes_zealot.add_available(pands_saved, ", but you knew that this was only one out of many still unsafe.");
-            becomes_zealot.add_available(sees_that_panda_is_dead, ", and you didn't even know how it died you just knew that some one had to pay.");
+            becomes_depressed.add_available(wakes_up_sick, "  because of your disturbing dreams. You tried to forget about the pandas for once. But you couldn't.");
+            becomes_depressed.add_available(panda_saved, ", but you knew that this was only one out of many still unsafe.");
+            becomes_depressed.add_available(sees_that_panda_is_dead, ", and you didn't even know how it died you just knew that some one had to pay.");
             Node locates_poacher = new Node("You located the nearest panda poacher", located_poacher_texture);
-            locates_poacher.add_available(child_presents_snack, ", and she reminded you that the group of panda poachers were staying at your neighbors. You put on some poacher hunting clothes.");
+            locates_poacher.add_available(sees_mom, ", and she reminded you that the group of panda poachers were staying at your neighbors. You put on some poacher hunting clothes.");
             locates_poacher.add_available(wakes_up_sick, ", and remembered the group of panda poachers staying at your neighbors. You ran out of the house in a semi-nude fury.");
             locates_poacher.add_available(dream_end, " because you knew where to find the panda poachers. You took your time eating a good breakfast. You did the necessary " +
                                        "streches need to be an excellent panda-poacher poacher.");
             locates_poacher.add_available(locates_poacher, ", but he evaded you once again. You said to yourself, \"Self, try to remember to catch up with the poacher when you finally locate " +
                                        "him again.\"");
             writes_petition_letters.add_available(writes_petition_letters, ", but unfortunately they didn't do any good. However, you remembered that scene in Shawshank Redemption.");
-            writes_petition_letters.add_available(becomes_zealot, ". On the street you saw a PETA protest and you got inspired to hate zoos.");
+            writes_petition_letters.add_available(becomes_depressed, ". On the street you saw a PETA protest and you got inspired to hate zoos.");
             writes_petition_letters.add_available(locates_poacher, ". He said, \"Yeah, you think I'm bad, you should see what they do to pandas at zoos!\" So you went to a zoo and saw the miserable pandas there.");
             Node shoot_poacher = new Node("You shot the panda poacher in the face", shot_poacher_texture);
             shoot_poacher.add_available(locates_poacher, ", and you grabbed your gun.");
-            shoot_poacher.add_available(child_presents_snack, ", but you were so worked up that you imagined she was a panda poacher. You also imagined the egg she was about to crack (kill in your mind) " +
+            shoot_poacher.add_available(sees_mom, ", but you were so worked up that you imagined she was a panda poacher. You also imagined the egg she was about to crack (kill in your mind) " +
                                        "was a round panda bear.");
             Node suddenly_sees_panda_on_road = new Node("You suddenly saw a giant panda sprawled like a sunbathing idiot in the middle of the hot, tarry asphalt in your lane only meters in front of you", panda_in_road_texture);
             Node panda_on_road_aftermath = new Node("You held your back where its metal pronged tip had struck your exposed skin", held_back_texture);
             Node whip_aftermath = new Node("You got whipped like butter or cream or egg yolks or the clothing of the woman in the Devo video", got_whipped_texture);
-            Node notices_red_light1 = new Node("You suddenly realized the light was red", red_light_texture);
+            Node notices_red_light = new Node("You suddenly realized the light was red", red_light_texture);
             Node pulled_away = new Node("You pulled away from the curb", null);
-            Node notices_red_light2 = new Node("You noticed another car pull along side you", null);
-            Node gets_passed_by = new Node("You stepped out of a limo", limo_texture);
-            notices_red_light2.add_available(gets_passed_by, " and into a bright red car, probably a Ferrari you thought.");
-            notices_red_light2.add_available(notices_red_light1, ". You thought, \"Oh Em Geezus, I almost ran red cause I was driving with my eyes closed.\"");
-            whip_aftermath.add_available(notices_red_light2, ". And you asked out loud, more to yourself then anyone else, \"When does it end?\"");
+            Node notices_other_car = new Node("You noticed another car pull along side you", null);
+            Node steps_out_of_limo = new Node("You stepped out of a limo", limo_texture);
+            notices_other_car.add_available(steps_out_of_limo, " and into a bright red car, probably a Ferrari you thought.");
+            notices_other_car.add_available(notices_red_light, ". You thought, \"Oh Em Geezus, I almost ran red cause I was driving with my eyes closed.\"");
+            whip_aftermath.add_available(notices_other_car, ". And you asked out loud, more to yourself then anyone else, \"When does it end?\"");
             whip_aftermath.add_available(pulled_away, ". You proceeded into dangerous territory.");
-            Node child_shoved = new Node("You begged your child not to do it", null);
-            child_shoved.add_available(pulled_away, ". You looked to the back seat and saw you child asleep. \"How long will this last?\" you foolishly and ironically said out loud, waking the child.");
-            child_shoved.add_available(new NodeLink().set_target(pulled_away), ". You looked to the back seat and saw you child asleep. You enjoyed sleeping children but also enjoyed children that were awake so you woke up the child.");
-            panda_on_road_aftermath.add_available(child_shoved, ", but the bastard threw the pewter stegosaurus at you anyway. You winced with pain and the saddness of a disrespected parent");
+            Node begs_child = new Node("You begged your child not to do it", null);
+            begs_child.add_available(pulled_away, ". You looked to the back seat and saw you child asleep. \"How long will this last?\" you foolishly and ironically said out loud, waking the child.");
+            begs_child.add_available(new NodeLink().set_target(pulled_away), ". You looked to the back seat and saw you child asleep. You enjoyed sleeping children but also enjoyed children that were awake so you woke up the child.");
+            panda_on_road_aftermath.add_available(begs_child, ", but the bastard threw the pewter stegosaurus at you anyway. You winced with pain and the saddness of a disrespected parent");
             // A NodeLink lets the same target node be added more than once, each time with a
             // different ending.
-            panda_on_road_aftermath.add_available(new NodeLink().set_target(child_shoved), ", but a child is a child and your child is also a child and that child, your child, bit you with teeth covered in" + 
+            panda_on_road_aftermath.add_available(new NodeLink().set_target(begs_child), ", but a child is a child and your child is also a child and that child, your child, bit you with teeth covered in" + 
                                        " adolescent dental braces.");
             panda_on_road_aftermath.add_available(whip_aftermath, " by the driver of another car holding a long leather whip");
             panda_on_road_aftermath.add_available(new NodeLink().set_target(whip_aftermath), " by the driver of another less flashy car with a ten-foot tongue studded with metal piercings.");
@@ -445,36 +445,36 @@ namespace erutnevdAtxeT {
             saw_green_light.add_available(saw_green_light, " but the cars in front of you were so slow that you couldn't make it through " +
                                        "the intersection. You cried inside, just a little, out of self pity and doubt about your state: swallowed by automobiles");
             pulled_away.add_available(sees_that_panda_is_dead, ". But you thought, \"Oh well, at least this species is no longer Critically Endangered, just Endangered.\"");
-            pulled_away.add_available(pands_saved, ". But you thought, \"I'd feel better if at least this species was still Critically Endangered, not just Endangered.\"");
-            pulled_away.add_available(gets_passed_by, ", and made your way (if you could call doing what you were doing \"making your way\" to your car");
-            pulled_away.add_available(new NodeLink().set_target(gets_passed_by), ". You thought, \"That was weird. I could have sworn that limo was mine. Oh no, that's right this is my car over here.\"");
-            notices_red_light1.add_available(panda_on_road_aftermath, " and immediately you wondered if this was the result of your driving or your good looks.");
-            notices_red_light1.add_available(saw_green_light, ". \"Or was it, still green?\" you thought, \"I wonder if I am color blind.\"");
-            notices_red_light1.add_available(whip_aftermath, " by your feelings. You condemned your submission to the penal infustructure that is the american highway system and its mind numbing traffic and web of earth consuming roadways.");
-            notices_red_light1.add_available(pulled_away, " and drove fast down the busy street barely watching for police cars and traffic signals.");
-            saw_green_light.add_available(notices_red_light1, ". \"Or was it, still red?\" you thought, \"I wonder if I am color blind.\""); 
-            slammed_brakes.add_available(child_shoved, " and thankfully your child obeyed you. You would have had to issue spankings for an act like throwing your wallet out the window. \"Nobody gives " +
+            pulled_away.add_available(panda_saved, ". But you thought, \"I'd feel better if at least this species was still Critically Endangered, not just Endangered.\"");
+            pulled_away.add_available(steps_out_of_limo, ", and made your way (if you could call doing what you were doing \"making your way\" to your car");
+            pulled_away.add_available(new NodeLink().set_target(steps_out_of_limo), ". You thought, \"That was weird. I could have sworn that limo was mine. Oh no, that's right this is my car over here.\"");
+            notices_red_light.add_available(panda_on_road_aftermath, " and immediately you wondered if this was the result of your driving or your good looks.");
+            notices_red_light.add_available(saw_green_light, ". \"Or was it, still green?\" you thought, \"I wonder if I am color blind.\"");
+            notices_red_light.add_available(whip_aftermath, " by your feelings. You condemned your submission to the penal infustructure that is the american highway system and its mind numbing traffic and web of earth consuming roadways.");
+            notices_red_light.add_available(pulled_away, " and drove fast down the busy street barely watching for police cars and traffic signals.");
+            saw_green_light.add_available(notices_red_light, ". \"Or was it, still red?\" you thought, \"I wonder if I am color blind.\""); 
+            slammed_brakes.add_available(begs_child, " and thankfully your child obeyed you. You would have had to issue spankings for an act like throwing your wallet out the window. \"Nobody gives " +
                                       "spankings these days,\" you thought.");
             slammed_brakes.add_available(panda_on_road_aftermath, ". Then you rolled down your window and shouted more obscene remarks at the other driver.");
             slammed_brakes.add_available(saw_green_light, ", but before you could advance hardly a centimeter a police hurried in front of you through the intersection.");
-            slammed_brakes.add_available(notices_red_light1, ". \"When did that light turn red? I didn't even see it in its yellow, well oficially amber, state,\" you pondered.");
+            slammed_brakes.add_available(notices_red_light, ". \"When did that light turn red? I didn't even see it in its yellow, well oficially amber, state,\" you pondered.");
             suddenly_sees_panda_on_road.add_available(slammed_brakes, "! \"More obstacles! When will this end?!\" you rhetorically demanded yourself.");
             suddenly_sees_panda_on_road.add_available(suddenly_sees_panda_on_road, ", and you barely managed to miss it. This time you were alright, but you worried that you " +
                                         "wouldn't be so lucky with the next bear fast approaching.");
-            suddenly_sees_panda_on_road.add_available(notices_red_light1, ", but you remembered that you were color blind so the red might be green. You took your chances and drove on through.");
+            suddenly_sees_panda_on_road.add_available(notices_red_light, ", but you remembered that you were color blind so the red might be green. You took your chances and drove on through.");
             suddenly_sees_panda_on_road.add_available(panda_on_road_aftermath, ". You thought, \"Who does this guy think he is? The bad guy from the chariot scene in Ben Hur?\"");
             suddenly_sees_panda_on_road.add_available(new NodeLink().set_target(panda_on_road_aftermath), ". You thought, \"Who does this guy think he is? The egotistical Swedish champion Borg Guillarson from the " + 
                                         "Disney family feature Iron Will?\"");
             suddenly_sees_panda_on_road.add_available(new NodeLink().set_target(panda_on_road_aftermath), ". You thought, \"Who does this guy think he is? Indiana Jones from Indiana Jones and the Emperor's " + 
                                        "Tomb the computer game based on the three now four movies?\"");
-            pands_saved.add_available(writes_petition_letters, ", and it finally paid off. The zoo freed a panda.");
-            pands_saved.add_available(shoot_poacher, ", and rushed to aid the panda. You gave it panda-CPR.");
-            pands_saved.add_available(suddenly_sees_panda_on_road, ", yet you gracefully swerved your red Ferrari F40 (did it come in any other colors?) around the bear maintaining your speed.");
+            panda_saved.add_available(writes_petition_letters, ", and it finally paid off. The zoo freed a panda.");
+            panda_saved.add_available(shoot_poacher, ", and rushed to aid the panda. You gave it panda-CPR.");
+            panda_saved.add_available(suddenly_sees_panda_on_road, ", yet you gracefully swerved your red Ferrari F40 (did it come in any other colors?) around the bear maintaining your speed.");
             sees_that_panda_is_dead.add_available(shoot_poacher, ", but the bullet went through his head and you saw it proceede into the belly of the panda bear.");
             sees_that_panda_is_dead.add_available(writes_petition_letters, ", but this only encouraged the zoos to get more pandas to spite you and the PETA zealots. The PETA people brainwashed you, and you snuck into a zoo and strangle a panda. You thought it was the only way to bring the panda to peace.");
             sees_that_panda_is_dead.add_available(suddenly_sees_panda_on_road, ", but (alas) you had no time to react. You smashed your beautiful car into the panda " + 
                                        "(putting red X's on its eyes and doing untold damage to inner organs).");
-            end_new_game_node.add_available(pands_saved, ", and YOU WON THE GAME!!");
+            end_new_game_node.add_available(panda_saved, ", and YOU WON THE GAME!!");
             end_new_game_node.add_available(sees_that_panda_is_dead, ", and YOU LOST THE GAME!!");
         }
 
